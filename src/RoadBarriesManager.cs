@@ -34,15 +34,10 @@ public class RoadBarriesManager : MonoBehaviour {
         // the redraw never ends.
         while (i < barriesAppearCount) {
             int temp = Random.Range(0, barriesCount);
-            if (!roadBarries[temp].gameObject.activeSelf) {
-                roadBarries[temp].gameObject.SetActive(true);
-            }
-            while(!roadBarries[temp].gameObject.activeSelf) {
+            while(roadBarries[temp].gameObject.activeSelf) {
                 temp = Random.Range(0, barriesCount);
-                if (!roadBarries[temp].gameObject.activeSelf) {
-                    roadBarries[temp].gameObject.SetActive(true);
-                }
             }
+            roadBarries[temp].gameObject.SetActive(true);
             i++;
         }
     }

@@ -18,10 +18,13 @@ public class StartScene : MonoBehaviour {
     [SerializeField]
     private GameObject panelMainMenu;
     /// <summary>
-    /// Instance field saved under a different key ("SteerCarRacingCityChoice") from the one Garage
-    /// uses.
+    /// Instance field; the scheme is saved under "SteerMotorRaceChoice", the key Garage reads.
     /// </summary>
     public int steeringControlIndex;
+    /// <summary>
+    /// The race scene that PlayClick loads, the one Garage also plays.
+    /// </summary>
+    public static string gameplayName = "Demo-Motor 1";
     // Use this for initialization
     void Start() {
 
@@ -35,7 +38,7 @@ public class StartScene : MonoBehaviour {
     public void PlayClick() {
         panelSetting.SetActive(false);
         panelMainMenu.SetActive(false);
-        StartCoroutine(LoadLevel(StartScreen.gameplayName));
+        StartCoroutine(LoadLevel(StartScene.gameplayName));
     }
 
     public void SettingClick() {
@@ -71,10 +74,10 @@ public class StartScene : MonoBehaviour {
     public void ChooseOkSetting() {
         if (toggleAccelation.isOn) {
             steeringControlIndex = 0;
-            PlayerPrefs.SetInt("SteerCarRacingCityChoice", 0);
+            PlayerPrefs.SetInt("SteerMotorRaceChoice", 0);
         } else {
             steeringControlIndex = 1;
-            PlayerPrefs.SetInt("SteerCarRacingCityChoice", 1);
+            PlayerPrefs.SetInt("SteerMotorRaceChoice", 1);
         }
         panelSetting.SetActive(false);
         panelMainMenu.SetActive(true);

@@ -109,6 +109,7 @@ public class UIController : MonoBehaviour {
 	}
 
 	public void OnUpRelease(){
+		StartCoroutine(IEOnUpRelease());
     }
 
 	private IEnumerator IEOnUpRelease(){
