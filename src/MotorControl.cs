@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MotorControl : MonoBehaviour {
     public int currentGear;
-    public UIController gameCtroller;
+    public UIController gameController;
     private float speed = 10;
 
     /// <summary>

@@ -75,7 +75,7 @@ public class UIController : MonoBehaviour {
         MotorObject.transform.position = startPos.transform.position;
         MotorObject.transform.rotation = startPos.transform.rotation;
         motorCtrl = MotorObject.transform.GetComponent<MotorControl>();
-        motorCtrl.gameCtroller = this;
+        motorCtrl.gameController = this;
 
         cameraCotrol.target = MotorObject.transform;
         // The bike prefab must have children named "View1" and "View2"; they become the two camera

@@ -234,7 +234,7 @@ public class JobTests {
             Assert.True(At("Motor") == At("Start Point"));
             Assert.Equal(90, motor.transform.rotation.y);
             Assert.Equal(0, motor.currentGear);
-            Assert.Same(Get<UIController>("UIController"), motor.gameCtroller);
+            Assert.Same(Get<UIController>("UIController"), motor.gameController);
             Assert.True(At("Main Camera") == At("View1"));
             Do("OnUpPress", "wait 1", "Replay");
             Assert.False(Active("Motor"));
