@@ -81,7 +81,7 @@ public class Garage : MonoBehaviour {
         MasterCenter_IOS.Instance.ShowBanner();
         // Defaults to 0 (acceleration scheme) when no choice was ever saved.
         steeringControlIndex = PlayerPrefs.GetInt("SteerMotorRaceChoice", 0);
-        toggleAccelation.isOn = steeringControlIndex == 0 ? true : false;
+        toggleAccelation.isOn = steeringControlIndex == 0;
         toggleSteering.isOn = !toggleAccelation.isOn;
         // GetString returns an empty string when the key is missing, so a first launch lands in
         // the name entry panel.
@@ -119,7 +119,6 @@ public class Garage : MonoBehaviour {
     private IEnumerator MoveCar(int direc) {
         // Keeps the index in 0..2 before stepping; this assumes three vehicles under cars.
         indexCar %= 3;
-        int lastIndex = indexCar;
         indexCar += direc;
         // Going left from 0: with 3 children the row jumps to x = 30 and then slides back to x =
         // 20 (index 2).

@@ -53,7 +53,7 @@ public class StartScene : MonoBehaviour {
     private IEnumerator LoadLevel(string Trackname) {
         loadingText.gameObject.SetActive(true);
         yield return new WaitForSeconds(0.5f);
-        AsyncOperation async = Application.LoadLevelAsync(Trackname);
+        Application.LoadLevelAsync(Trackname);
     }
 
     /// <summary>
