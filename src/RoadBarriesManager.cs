@@ -33,11 +33,11 @@ public class RoadBarriesManager : MonoBehaviour {
         // distinct barriers end up on. barriesAppearCount must stay at or below barriesCount, or
         // the redraw never ends.
         while (i < barriesAppearCount) {
-            int temp = Random.Range(0, barriesCount);
-            while(roadBarries[temp].gameObject.activeSelf) {
-                temp = Random.Range(0, barriesCount);
+            int pick = Random.Range(0, barriesCount);
+            while(roadBarries[pick].gameObject.activeSelf) {
+                pick = Random.Range(0, barriesCount);
             }
-            roadBarries[temp].gameObject.SetActive(true);
+            roadBarries[pick].gameObject.SetActive(true);
             i++;
         }
     }
