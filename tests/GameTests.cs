@@ -12,7 +12,7 @@ using Xunit;
 /// <summary>
 /// Each test builds its scene with the example's builders and drives it with typed commands.
 /// </summary>
-public class JobTests {
+public class GameTests {
     private const string SchemeKey = "SteerMotorRaceChoice";
     private static readonly string[] Links = { "MoreGameClick", "RateGameClick", "LeaderBoardClick", "FacebookShare", "TwitterShare", "InstagramShare" };
 
